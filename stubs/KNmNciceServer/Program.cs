@@ -12,7 +12,7 @@ namespace KNmNciceServer
         public static ServiceHost Abre(int puerto)
         {
             var host = new ServiceHost(typeof(KNmNciceService));
-            host.AddServiceEndpoint(typeof(IKNmNciceWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/KNmNcice");
+            host.AddServiceEndpoint(typeof(IKNmNciceWCF), new NetTcpBinding(), "net.tcp://localhost:" + puerto + "/KNmNcice");
             host.Open();
             return host;
         }

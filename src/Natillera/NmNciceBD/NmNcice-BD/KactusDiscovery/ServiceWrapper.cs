@@ -8,7 +8,7 @@ namespace KactusDiscovery
 
         public ServiceWrapper(string valueA, string valueB)
         {
-            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), "net.tcp://" + valueA + "/" + valueB);
+            var factory = new ChannelFactory<T>(new NetTcpBinding(), "net.tcp://" + valueA + "/" + valueB);
             Channel = factory.CreateChannel();
         }
     }
