@@ -19,22 +19,22 @@ namespace KNmNciceBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_servicio;
 
         private void InicializaServer()
 		{
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_servicio);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
             }
 		}
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStServicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            var se = new ServiceWrapper<IKNmNciceWCF>(valueA, valueB);
+            g_servidor = pStServidor;
+            g_servicio = pStServicio;
+            var se = new ServiceWrapper<IKNmNciceWCF>(pStServidor, pStServicio);
             com = se.Channel;
         }
         public object AS_ApplyUpdates(string ProviderName, Object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)

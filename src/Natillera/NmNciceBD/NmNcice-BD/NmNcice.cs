@@ -7,7 +7,7 @@ namespace KNmNciceBD
     [Guid("D4F37AC6-DDA2-4DF7-A3C7-E411C6291477")]
     public interface IKNmNcice
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStServicio);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

@@ -6,9 +6,9 @@ namespace KactusDiscovery
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string pStServidor, string pStServicio)
         {
-            var factory = new ChannelFactory<T>(new NetTcpBinding(), "net.tcp://" + valueA + "/" + valueB);
+            var factory = new ChannelFactory<T>(new NetTcpBinding(), "net.tcp://" + pStServidor + "/" + pStServicio);
             Channel = factory.CreateChannel();
         }
     }
